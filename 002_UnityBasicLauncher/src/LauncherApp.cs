@@ -40,6 +40,11 @@ public sealed class LauncherCatalog
     public List<CatalogGame> Games { get; set; } = new();
 }
 
+public sealed class CatalogGame
+{
+    public string Name { get; set; } = "";
+}
+
 public sealed class GameManifest
 {
     public string Version { get; set; } = "";
