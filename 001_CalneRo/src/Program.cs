@@ -123,8 +123,17 @@ internal static class Program
         var target = Path.Combine(installDirectory, LauncherExeName);
         var iconPath = Path.Combine(installDirectory, "Assets", "selbevo.ico");
         // Without WScript.Shell registered, the shortcut is skipped silently and the install
-        // continues.
-        var shellType = Type.GetTypeFromProgID("WScript.Shell");
+        // continues. Mono, which has no COM, throws NotImplementedException where Windows returns
+        // null, and that counts as not registered.
+        Type? shellType;
+        try
+        {
+            shellType = Type.GetTypeFromProgID("WScript.Shell");
+        }
+        catch (NotImplementedException)
+        {
+            shellType = null;
+        }
         if (shellType is null)
         {
             return;
